@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Util
+{
+    public static bool GetNewWorkStatus()
+    {
+        return Application.internetReachability != NetworkReachability.NotReachable;
+    }
+}
