@@ -270,6 +270,15 @@ public class FunctionInterface : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// The activity sends this to the object named FunctionInterface with the tag of a video watched to
+    /// the end.
+    /// </summary>
+    public void VideoCompleted(string videoMsg)
+    {
+        if (videoMsg == "Gift") EventsManage.GetInstance().TriigerEvent(EventsKey.GiftVideoCompleted, null);
+    }
+
     public static bool GetVideoAdStatus()
     {
         if (Application.platform == RuntimePlatform.Android)
