@@ -371,7 +371,7 @@ public class MenuManager : MonoBehaviour
         // never looks instant.
         yield return new WaitForSeconds(UnityEngine.Random.Range(2, 5));
 
-        string url = "http://203.0.113.10:8080/v1/facebookUsers/selectRandom?userCount=1";
+        string url = GlobalVariable.matchServerUrl + "/v1/facebookUsers/selectRandom?userCount=1";
 
         UnityWebRequest request = UnityWebRequest.Get(url);
         request.timeout = 15;
