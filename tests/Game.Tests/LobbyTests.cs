@@ -26,6 +26,8 @@ public class LobbyTests : IDisposable
         GlobalVariable.adStatus = true;
         GlobalVariable.freeGiftTime = 0;
         GlobalVariable.battlePlayer = null;
+        // A closed loopback port, so no test reaches the game's own server address.
+        GlobalVariable.matchServerUrl = "http://127.0.0.1:" + FreePort();
         AndroidJavaObject.replies.Clear();
     }
 
@@ -151,7 +153,6 @@ public class LobbyTests : IDisposable
     [Fact]
     public void MatchWithTheServerDownGetsALocalOpponentAndMatchCloseStopsASearch()
     {
-        GlobalVariable.matchServerUrl = "http://127.0.0.1:" + FreePort();
         LobbyScene lobby = Lobby(10, "Ann");
         lobby.Do("PvP");
         lobby.Do("StartMatch");
