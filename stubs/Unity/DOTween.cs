@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum LoopType { Restart, Yoyo }
+    public enum LoopType { Yoyo }
 
     public class Tweener
     {

@@ -24,7 +24,7 @@ namespace UnityEngine
 
     public enum KeyCode { Escape, Menu }
     public enum RuntimePlatform { Android, LinuxPlayer }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public class Sprite { public string name; }
     public class AudioClip { public string name; }

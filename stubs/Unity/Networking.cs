@@ -31,7 +31,7 @@ namespace UnityEngine.Networking
                 // Connection refused or timed out.
                 isError = true;
             }
-            return new AsyncOperation { progress = 1, isDone = true };
+            return new AsyncOperation { isDone = true };
         }
     }
 
