@@ -278,6 +278,7 @@ public class MenuManager : MonoBehaviour
         if (isMatch)
         {
             CancelInvoke("MatchIcon");
+            CancelInvoke("Play");
             isMatch = false;
             SoundManage.Instance.PlayLobbyBGM();
             // StopCoroutine with a new iterator does not stop the running search;

@@ -151,14 +151,17 @@ public class LobbyTests : IDisposable
     }
 
     [Fact]
-    public void MatchWithTheServerDownGetsALocalOpponentAndMatchCloseStopsASearch()
+    public void MatchWithTheServerDownGetsALocalOpponentAndMatchCloseStopsASearchOrACountdown()
     {
         LobbyScene lobby = Lobby(10, "Ann");
         lobby.Do("PvP");
         lobby.Do("StartMatch");
-        Engine.Run(7);
+        for (int frame = 0; frame < 60 * 10 && !lobby.menu.battleStart.activeSelf; frame++) Engine.Run(1 / 60f);
         Assert.Contains(GlobalVariable.battlePlayer.playerName, GlobalVariable.localName);
         Assert.True(lobby.menu.battleStart.activeSelf);
+        lobby.Do("MatchClose");
+        Engine.Run(10);
+        Assert.Equal(0, Application.loadedLevel);
 
         GlobalVariable.battlePlayer = null;
         lobby = Lobby(10, "Ann");
